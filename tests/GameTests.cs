@@ -115,7 +115,7 @@ namespace BWScanner.Tests
         public void ObserverOverlay()
         {
             Poke(0, 0);
-            BWScanner.ObsMode = false;
+            BWScanner.ObsMode = false;        // the flag outlives a test
             Poke(5229360, 5);                 // your slot
             PokeInt(5288724 + 5 * 4, 1);      // psi 1 - 0 in use: an observer
             PokeInt(6913736, 0x100000);       // selected slot 2
