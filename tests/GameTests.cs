@@ -48,7 +48,7 @@ namespace BWScanner.Tests
         [Fact]
         public void NoGameWindowGivesEmptyResults()
         {
-            Assert.Equal(new string('\0', 46), BWScanner.GameName + BWScanner.GamePassword);
+            Assert.Equal("", BWScanner.GameName + BWScanner.GamePassword);
             Assert.Equal("", BWScanner.getNick(0) + BWScanner.getNick(1));
             Assert.False(BWScanner.inGame);
             Assert.False(BWScanner.Hack);
@@ -58,12 +58,12 @@ namespace BWScanner.Tests
         [Fact]
         public void GameInfoIsRead()
         {
-            Poke(6664324, "MyGame");
-            Poke(6585364, " secret");
+            Poke(6664324, "MyGame\0old name");
+            Poke(6585364, " secret\0old");
             Poke(419662280, "fixed\0junk");
             Poke(352634256, 1);
-            Assert.Equal("MyGame".PadRight(23, '\0'), BWScanner.GameName);
-            Assert.Equal("secret".PadRight(22, '\0'), BWScanner.GamePassword);
+            Assert.Equal("MyGame", BWScanner.GameName);
+            Assert.Equal("secret", BWScanner.GamePassword);
             Assert.True(BWScanner.inGame);
             config.NickMode = 1;
             Assert.Equal("fixed", BWScanner.Nick);
@@ -122,13 +122,13 @@ namespace BWScanner.Tests
             Poke(0x100000 + 76, 2);
             PokeInt(5277264 + 2 * 4, 150);    // gas
             PokeInt(5277216 + 2 * 4, 300);    // minerals
-            PokeInt(5288724 + 2 * 4, 20);     // psi 20 - 6 in use, Terran max 2 + 6 * 8
+            PokeInt(5288724 + 2 * 4, 20);     // psi 20 - 6 in use, Terran max 2 * 10 + 6 * 8
             PokeInt(5292084 + 2 * 4, 6);
             PokeInt(5289444 + 2 * 4, 2);
             BWScanner.setState();
             Assert.Equal("150\0", Peek(6913560, 4));
             Assert.Equal("300\0", Peek(6913592, 4));
-            Assert.Equal("14\x01/50\0", Peek(6913529, 7));
+            Assert.Equal("14\x01/68\0", Peek(6913529, 7));
             Assert.True(BWScanner.ObsMode);
             Assert.Equal("\x80\x70\xeb", Peek(4496284, 1) + Peek(4899313, 1) + Peek(4911767, 1));
 
@@ -153,14 +153,14 @@ namespace BWScanner.Tests
             PokeInt(5277216 + 3 * 4, 50);
             PokeInt(5277264 + 3 * 4, 8);
             PokeInt(5288724 + 3 * 4, 30);
-            PokeInt(5292084 + 3 * 4, 30);                                  // Terran: 20 + 30 * 8 = 260
+            PokeInt(5292084 + 3 * 4, 30);                                  // Terran: 20 * 10 + 30 * 8 = 440
             PokeInt(5289444 + 3 * 4, 20);
             Assert.Equal(new[] { 50, 8, 0, 200 }, new[] { BWScanner.getMin(3), BWScanner.getGas(3), BWScanner.getPsi(3), BWScanner.getMaxPsi(3) });
 
-            PokeInt(6604084 + 3 * 72, 1);                                  // Zerg: 3 * 10 + 10 * 8
+            PokeInt(6604084 + 3 * 72, 1);                                  // Zerg: 3 + 10 * 8
             PokeInt(5306100 + 3 * 4, 3);
             PokeInt(5306244 + 3 * 4, 10);
-            Assert.Equal(110, BWScanner.getMaxPsi(3));
+            Assert.Equal(83, BWScanner.getMaxPsi(3));
             PokeInt(6604084 + 3 * 72, 2);                                  // Toss: 4 * 9 + 5 * 8
             PokeInt(5308404 + 3 * 4, 4);
             PokeInt(5308500 + 3 * 4, 5);

@@ -316,11 +316,11 @@ namespace BWScanner {
 				IntPtr bwProcess = getBwHandle();
 				IntPtr bytesRead;
 				byte[] buffer = new byte[23];
-				// 23 bytes are read whatever the name length. Bytes after the name stay in the
-				// returned string.
+				// 23 bytes are read whatever the name length. Only the text before the first NUL is
+				// returned.
 				ReadProcessMemory(bwProcess, (IntPtr)6664324, buffer, 23, out bytesRead);
 				CloseHandle(bwProcess);
-				return Encoding.ASCII.GetString(buffer).Trim();
+				return Encoding.ASCII.GetString(buffer).Split('\0')[0].Trim();
 			}
 		}
 
@@ -331,7 +331,7 @@ namespace BWScanner {
 				byte[] buffer = new byte[23];
 				ReadProcessMemory(bwProcess, (IntPtr)6585364, buffer, 23, out bytesRead);
 				CloseHandle(bwProcess);
-				return Encoding.ASCII.GetString(buffer).Trim();
+				return Encoding.ASCII.GetString(buffer).Split('\0')[0].Trim();
 			}
 		}
 
@@ -373,11 +373,12 @@ namespace BWScanner {
 		/// </summary>
 		public static void setRandomMap(string path) {
 			try {
-				RegistryKey hk = Registry.CurrentUser.OpenSubKey("Software\\Blizzard Entertainment\\Starcraft", true);
-				string[] lruMaps = (string[])hk.GetValue("Recent Maps");
-				Object[] fs = maps.ToArray();
-				string[] newRecent = { (string)(fs[(new Random()).Next(fs.Length)]), lruMaps[0], lruMaps[1], lruMaps[2], lruMaps[3] };
-				hk.SetValue("Recent Maps", newRecent);
+				using (RegistryKey hk = Registry.CurrentUser.OpenSubKey("Software\\Blizzard Entertainment\\Starcraft", true)) {
+					string[] lruMaps = (string[])hk.GetValue("Recent Maps");
+					Object[] fs = maps.ToArray();
+					string[] newRecent = { (string)(fs[(new Random()).Next(fs.Length)]), lruMaps[0], lruMaps[1], lruMaps[2], lruMaps[3] };
+					hk.SetValue("Recent Maps", newRecent);
+				}
 			} catch (Exception) {
 			}
 		}
@@ -414,8 +415,8 @@ namespace BWScanner {
 		/// </summary>
 		public static string getNick(int mode){
 			if (mode==0) {
+				IntPtr bwProcess = getBwHandle();
 				try {
-					IntPtr bwProcess = getBwHandle();
 					byte[] netbiosName = new byte[15];
 					Process[] pa = Process.GetProcessesByName("starcraft");
 					ProcessModuleCollection pmc = pa[0].Modules;
@@ -437,6 +438,7 @@ namespace BWScanner {
 					return b[0];
 				} catch (Exception) {
 					// No running process makes pa[0] throw, which lands here.
+					CloseHandle(bwProcess);
 					return "";
 				}
 
@@ -594,9 +596,9 @@ namespace BWScanner {
 		}
 
 		/// <summary>
-		/// Race comes from 72-byte records per slot. Terran gives a + b*8, Zerg a*10 + b*8, and
-		/// Toss a*9 + b*8. Any other race value leaves 0. Zerg with 3 and 10 gives 30 + 80 = 110.
-		/// Terran with 20 and 30 gives 260, capped to 200.
+		/// Race comes from 72-byte records per slot. Terran gives a*10 + b*8, Zerg a + b*8, and
+		/// Toss a*9 + b*8. Any other race value leaves 0. Zerg with 3 and 10 gives 3 + 80 = 83.
+		/// Terran with 20 and 30 gives 440, capped to 200.
 		/// </summary>
 		public static int getMaxPsi(int slot) {
 			IntPtr bwProcess = getBwHandle(), bytesRead;
@@ -609,14 +611,14 @@ namespace BWScanner {
 					ReadProcessMemory(bwProcess, (IntPtr)(5289444 + (slot * comsats.Length)), comsats, (uint)comsats.Length, out bytesRead);
 					byte[] suppl = new byte[4];
 					ReadProcessMemory(bwProcess, (IntPtr)(5292084 + (slot * suppl.Length)), suppl, (uint)suppl.Length, out bytesRead);
-					max= BitConverter.ToInt32(comsats, 0)+(BitConverter.ToInt32(suppl, 0)*8);
+					max= BitConverter.ToInt32(comsats, 0)*10+(BitConverter.ToInt32(suppl, 0)*8);
 					break;
 				case 0x01://Zerg
 					byte[] zhat = new byte[4];
 					ReadProcessMemory(bwProcess, (IntPtr)(5306100 + (slot * zhat.Length)), zhat, (uint)zhat.Length, out bytesRead);
 					byte[] zsuppl = new byte[4];
 					ReadProcessMemory(bwProcess, (IntPtr)(5306244 + (slot * zsuppl.Length)), zsuppl, (uint)zsuppl.Length, out bytesRead);
-					max= BitConverter.ToInt32(zhat, 0)*10+(BitConverter.ToInt32(zsuppl, 0)*8);
+					max= BitConverter.ToInt32(zhat, 0)+(BitConverter.ToInt32(zsuppl, 0)*8);
 					break;
 				case 0x02://Toss
 					byte[] pylons = new byte[4];

@@ -57,13 +57,13 @@ namespace chat
 
 				if ((e.State & DrawItemState.Selected) == 0)
 				{
-					e.Graphics.FillRectangle(new SolidBrush(SystemColors.Window), e.Bounds);
-					e.Graphics.DrawString( s, this.Font, new SolidBrush(SystemColors.WindowText), e.Bounds );
+					e.Graphics.FillRectangle(SystemBrushes.Window, e.Bounds);
+					e.Graphics.DrawString( s, this.Font, SystemBrushes.WindowText, e.Bounds );
 				} 
 				else 
 				{
-					e.Graphics.FillRectangle(new SolidBrush(SystemColors.Highlight), e.Bounds);
-					e.Graphics.DrawString( s, this.Font, new SolidBrush(SystemColors.HighlightText), e.Bounds );
+					e.Graphics.FillRectangle(SystemBrushes.Highlight, e.Bounds);
+					e.Graphics.DrawString( s, this.Font, SystemBrushes.HighlightText, e.Bounds );
 				}
 				
 			}
