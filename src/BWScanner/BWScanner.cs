@@ -443,19 +443,14 @@ namespace BWScanner {
 				}
 
 			} else {
-				IntPtr bwProcess1;
-				byte[] netbiosName1;
-				String[] b;
-				IntPtr bytesRead1;
-				
-				String nname1;
-				bwProcess1 = getBwHandle();
-				netbiosName1 = new byte[15];
-				ReadProcessMemory(bwProcess1, (IntPtr)419662280, netbiosName1, (uint)netbiosName1.Length, out bytesRead1);
-				CloseHandle(bwProcess1);
-				if (netbiosName1[0] == 0) return "";
-				nname1 = Encoding.ASCII.GetString(netbiosName1).Trim();
-				b = nname1.Split('\0');
+				IntPtr bwProcess = getBwHandle();
+				byte[] netbiosName = new byte[15];
+				IntPtr bytesRead;
+				ReadProcessMemory(bwProcess, (IntPtr)419662280, netbiosName, (uint)netbiosName.Length, out bytesRead);
+				CloseHandle(bwProcess);
+				if (netbiosName[0] == 0) return "";
+				string nname = Encoding.ASCII.GetString(netbiosName).Trim();
+				String[] b = nname.Split('\0');
 				return b[0];
 			}
 		}
