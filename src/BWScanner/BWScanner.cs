@@ -376,7 +376,7 @@ namespace BWScanner {
 				using (RegistryKey hk = Registry.CurrentUser.OpenSubKey("Software\\Blizzard Entertainment\\Starcraft", true)) {
 					string[] lruMaps = (string[])hk.GetValue("Recent Maps");
 					Object[] fs = maps.ToArray();
-					string[] newRecent = { (string)(fs[(new Random()).Next(fs.Length)]), lruMaps[0], lruMaps[1], lruMaps[2], lruMaps[3] };
+					string[] newRecent = { (string)fs[new Random().Next(fs.Length)], lruMaps[0], lruMaps[1], lruMaps[2], lruMaps[3] };
 					hk.SetValue("Recent Maps", newRecent);
 				}
 			} catch (Exception) {
@@ -427,7 +427,7 @@ namespace BWScanner {
 					// 231880.
 					while (pme.MoveNext() && offset == 0) {
 						if (((ProcessModule)pme.Current).ModuleName == "battle.snp")
-							offset = ((IntPtr)((ProcessModule)pme.Current).BaseAddress).ToInt32();
+							offset = ((ProcessModule)pme.Current).BaseAddress.ToInt32();
 					}
 					IntPtr bytesRead;
 					ReadProcessMemory(bwProcess, (IntPtr)(offset + 231880), netbiosName, 15, out bytesRead);
@@ -472,15 +472,14 @@ namespace BWScanner {
 				IntPtr bwProcess = getBwHandle();
 				IntPtr bytesRead;
 				byte[] buffer = new byte[1];
-				IEnumerator i = hoffset.GetEnumerator();
-				while (i.MoveNext()) {
-					ReadProcessMemory(bwProcess, (IntPtr)((Offset)i.Current).Address, buffer, 1, out bytesRead);
+				foreach (Offset o in hoffset) {
+					ReadProcessMemory(bwProcess, (IntPtr)o.Address, buffer, 1, out bytesRead);
 					int tmp = buffer[0];
-					if (tmp != ((Offset)i.Current).Value && tmp != 0) {
+					if (tmp != o.Value && tmp != 0) {
 						err = true;
 						// Hex without prefix. Example: 77 expected at 4661335 but 0x90 found gives
 						// "Offset: 472057 - Value: 90 instead of 4D;".
-						_hinfo += "Offset: " + ((Offset)i.Current).Address.ToString("X") + " - Value: " + tmp.ToString("X") + " instead of " + ((Offset)i.Current).Value.ToString("X") + ";";
+						_hinfo += "Offset: " + o.Address.ToString("X") + " - Value: " + tmp.ToString("X") + " instead of " + o.Value.ToString("X") + ";";
 					}
 				}
 				CloseHandle(bwProcess);
@@ -654,10 +653,8 @@ namespace BWScanner {
 		private static void setTexts() {
 			int slot = SelectedSlot;
 			if (slot <= 7 && slot >= 0) {
-				int tmp = getGas(slot);
-				Gas = tmp.ToString() + '\x00'; //Gas
-				tmp = getMin(slot);
-				Mins = tmp.ToString() + '\x00'; //Mins
+				Gas = getGas(slot).ToString() + '\x00'; //Gas
+				Mins = getMin(slot).ToString() + '\x00'; //Mins
 				//Psi
 				Psi = getPsi(slot).ToString() + '\x01' + "/" + getMaxPsi(slot).ToString() + '\x00';	
 			} else { //Observing

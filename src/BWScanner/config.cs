@@ -239,19 +239,17 @@ namespace BWScanner
         {
             get
             {
-                int i;
                 try
                 {
                     Xml xml = new Xml("./bwscanner.xml");
                     // ToString is used instead of a cast, so the stored value need not be a
                     // string; a missing or unparsable value gives 0.
-                    i = int.Parse(xml.GetValue("options", "mode").ToString());
+                    return int.Parse(xml.GetValue("options", "mode").ToString());
                 }
                 catch (System.Exception)
                 {
                     return 0;
                 }
-                return i;
             }
             set
             {
