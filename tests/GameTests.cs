@@ -98,8 +98,8 @@ namespace BWScanner.Tests
         [Fact]
         public void HackNamesEachDifferingByte()
         {
-            PropertyInfo hoffset = typeof(BWScanner).GetProperty("hoffset", BindingFlags.NonPublic | BindingFlags.Static);
-            foreach (Offset o in (System.Collections.ArrayList) hoffset.GetValue(null))
+            PropertyInfo hackOffsets = typeof(BWScanner).GetProperty("hackOffsets", BindingFlags.NonPublic | BindingFlags.Static);
+            foreach (Offset o in (System.Collections.ArrayList) hackOffsets.GetValue(null))
                 Poke(o.Address, (byte) o.Value);
             Assert.False(BWScanner.Hack);
             Assert.Equal("", BWScanner.MapHackInfo);

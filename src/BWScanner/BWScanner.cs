@@ -17,7 +17,7 @@ namespace BWScanner {
 		private static ArrayList maps;
 		#region DLLs
 		[DllImport("user32")]
-		public static extern int InvalidateRect(int h, int pr, bool b);
+		public static extern int InvalidateRect(int hWnd, int lpRect, bool bErase);
 		[DllImport("User32.dll")]
 		private static extern int GetWindowThreadProcessId(int hwnd,out int id);
 		[DllImport("kernel32.dll")]
@@ -27,7 +27,7 @@ namespace BWScanner {
 		[DllImport("kernel32.dll")]
 		private static extern int ReadProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, [In, Out] byte[] buffer, uint size, out IntPtr lpNumberOfBytesRead);
 		[DllImport("kernel32.dll")]
-		private static extern int WriteProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, [In, Out] byte[] buffer, uint size, out IntPtr lpNumberOfBytesRead);
+		private static extern int WriteProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, [In, Out] byte[] buffer, uint size, out IntPtr lpNumberOfBytesWritten);
 		[DllImport("User32.dll")]
 		private static extern int FindWindow(string className, string caption);
 		#endregion
@@ -87,14 +87,14 @@ namespace BWScanner {
 		#endregion
 		#region hack
 		private static bool _stateHack = false;
-		private static string _hinfo = "";
+		private static string _mapHackInfo = "";
 
 		/// <summary>
 		/// Expected byte at each address, checked by Hack. Runs of consecutive addresses make up
 		/// multi-byte sequences, so adding or removing one entry inside a run changes what the
 		/// whole run is compared against.
 		/// </summary>
-		private static ArrayList hoffset {
+		private static ArrayList hackOffsets {
 			get {
 				ArrayList al = new ArrayList();
 				al.Add(new Offset(4661335, 77));
@@ -287,8 +287,8 @@ namespace BWScanner {
 
 		public static string MapHackInfo
 		{
-		    get { return _hinfo; }
-		    set { _hinfo = value; }
+		    get { return _mapHackInfo; }
+		    set { _mapHackInfo = value; }
 		}
 		#endregion
 		public static bool stateHack {
@@ -340,11 +340,11 @@ namespace BWScanner {
 		/// </summary>
 		public static void setSlots() {
 			IntPtr bwProcess = getBwHandle();
-			IntPtr bytesRead;
+			IntPtr bytesWritten;
 			byte[] buffer = { 8 };
-			WriteProcessMemory(bwProcess, (IntPtr)6664357, buffer, 1, out bytesRead);
-			WriteProcessMemory(bwProcess, (IntPtr)6709593, buffer, 1, out bytesRead);
-			WriteProcessMemory(bwProcess, (IntPtr)352635080, buffer, 1, out bytesRead);
+			WriteProcessMemory(bwProcess, (IntPtr)6664357, buffer, 1, out bytesWritten);
+			WriteProcessMemory(bwProcess, (IntPtr)6709593, buffer, 1, out bytesWritten);
+			WriteProcessMemory(bwProcess, (IntPtr)352635080, buffer, 1, out bytesWritten);
 			CloseHandle(bwProcess);
 		}
 
@@ -388,12 +388,12 @@ namespace BWScanner {
 		/// </summary>
 		public static void protect() {
 			IntPtr bwProcess = getBwHandle();
-			IntPtr bytesRead;
+			IntPtr bytesWritten;
 			byte[] buffer = { 0x90 };
-			WriteProcessMemory(bwProcess, (IntPtr)5089760, buffer, 1, out bytesRead);
-			WriteProcessMemory(bwProcess, (IntPtr)5089761, buffer, 1, out bytesRead);
-			WriteProcessMemory(bwProcess, (IntPtr)5089825, buffer, 1, out bytesRead);
-			WriteProcessMemory(bwProcess, (IntPtr)5089826, buffer, 1, out bytesRead);
+			WriteProcessMemory(bwProcess, (IntPtr)5089760, buffer, 1, out bytesWritten);
+			WriteProcessMemory(bwProcess, (IntPtr)5089761, buffer, 1, out bytesWritten);
+			WriteProcessMemory(bwProcess, (IntPtr)5089825, buffer, 1, out bytesWritten);
+			WriteProcessMemory(bwProcess, (IntPtr)5089826, buffer, 1, out bytesWritten);
 			CloseHandle(bwProcess);
 		}
 
@@ -468,18 +468,18 @@ namespace BWScanner {
 		public static bool Hack {
 			get {
 				bool err = false;
-				_hinfo = "";
+				_mapHackInfo = "";
 				IntPtr bwProcess = getBwHandle();
 				IntPtr bytesRead;
 				byte[] buffer = new byte[1];
-				foreach (Offset o in hoffset) {
+				foreach (Offset o in hackOffsets) {
 					ReadProcessMemory(bwProcess, (IntPtr)o.Address, buffer, 1, out bytesRead);
-					int tmp = buffer[0];
-					if (tmp != o.Value && tmp != 0) {
+					int found = buffer[0];
+					if (found != o.Value && found != 0) {
 						err = true;
 						// Hex without prefix. Example: 77 expected at 4661335 but 0x90 found gives
 						// "Offset: 472057 - Value: 90 instead of 4D;".
-						_hinfo += "Offset: " + o.Address.ToString("X") + " - Value: " + tmp.ToString("X") + " instead of " + o.Value.ToString("X") + ";";
+						_mapHackInfo += "Offset: " + o.Address.ToString("X") + " - Value: " + found.ToString("X") + " instead of " + o.Value.ToString("X") + ";";
 					}
 				}
 				CloseHandle(bwProcess);
@@ -536,11 +536,11 @@ namespace BWScanner {
 					al = stateHackOn;
 				}
 				IntPtr bwProcess = getBwHandle();
-				IntPtr bytesRead;
+				IntPtr bytesWritten;
 				byte[] buffer;
 				foreach(Offset o in al) {
 					buffer = new byte[1] { (byte)o.Value };
-    				WriteProcessMemory(bwProcess, (IntPtr)o.Address, buffer, 1, out bytesRead);
+    				WriteProcessMemory(bwProcess, (IntPtr)o.Address, buffer, 1, out bytesWritten);
 				}
 				CloseHandle(bwProcess);
 			}
@@ -566,11 +566,11 @@ namespace BWScanner {
 				IntPtr bytesRead;
 				byte[] p = new byte[4];
 				ReadProcessMemory(bwProcess, (IntPtr)6913736, p, (uint)p.Length, out bytesRead);
-				int pa2 = BitConverter.ToInt32(p, 0);
+				int pointer = BitConverter.ToInt32(p, 0);
 				byte[] slot = new byte[1];
-				ReadProcessMemory(bwProcess, (IntPtr)(pa2 + 76), slot, (uint)slot.Length, out bytesRead);
+				ReadProcessMemory(bwProcess, (IntPtr)(pointer + 76), slot, (uint)slot.Length, out bytesRead);
 				CloseHandle(bwProcess);
-				if (pa2 == 0) return -1;
+				if (pointer == 0) return -1;
 				return slot[0];
 			}
 		}
@@ -671,9 +671,9 @@ namespace BWScanner {
 		private static string Gas {
 			set {
 				IntPtr bwProcess = getBwHandle();
-				IntPtr bytesRead;
+				IntPtr bytesWritten;
 				byte[] buffer = System.Text.Encoding.ASCII.GetBytes(value);
-				WriteProcessMemory(bwProcess, (IntPtr)6913560, buffer, (uint)buffer.Length, out bytesRead);
+				WriteProcessMemory(bwProcess, (IntPtr)6913560, buffer, (uint)buffer.Length, out bytesWritten);
 				CloseHandle(bwProcess);
 			}
 		}
@@ -681,9 +681,9 @@ namespace BWScanner {
 		private static string Mins {
 			set {
 				IntPtr bwProcess = getBwHandle();
-				IntPtr bytesRead;
+				IntPtr bytesWritten;
 				byte[] buffer = System.Text.Encoding.ASCII.GetBytes(value);
-				WriteProcessMemory(bwProcess, (IntPtr)6913592, buffer, (uint)buffer.Length, out bytesRead);
+				WriteProcessMemory(bwProcess, (IntPtr)6913592, buffer, (uint)buffer.Length, out bytesWritten);
 				CloseHandle(bwProcess);
 			}
 		}
@@ -691,9 +691,9 @@ namespace BWScanner {
 		private static string Psi {
 			set {
 				IntPtr bwProcess = getBwHandle();
-				IntPtr bytesRead;
+				IntPtr bytesWritten;
 				byte[] buffer = System.Text.Encoding.ASCII.GetBytes(value);
-				WriteProcessMemory(bwProcess, (IntPtr)6913529, buffer, (uint)buffer.Length, out bytesRead);
+				WriteProcessMemory(bwProcess, (IntPtr)6913529, buffer, (uint)buffer.Length, out bytesWritten);
 				CloseHandle(bwProcess);
 			}
 		}
